@@ -119,6 +119,7 @@ namespace UnityEngine {
 		internal static void Simulate(List<GameObject> objects) {
 			float step = SceneManagement.SceneManager.fixedDeltaTime;
 			var colliders = objects.Select(o => o.GetComponent<Collider>()).Where(c => c != null).ToList();
+			var floors = colliders.Where(c => !c.isTrigger && c.GetComponent<Rigidbody>() == null).ToList();
 			foreach (var body in objects.Select(o => o.GetComponent<Rigidbody>()).Where(r => r != null)) {
 				if (body.useGravity) {
 					body.velocity.y += gravity * step;
@@ -128,7 +129,7 @@ namespace UnityEngine {
 				if (own == null || own.isTrigger) {
 					continue;
 				}
-				foreach (var floor in colliders.Where(c => !c.isTrigger && c.GetComponent<Rigidbody>() == null)) {
+				foreach (var floor in floors) {
 					if (ignored.Contains((own, floor)) || !Overlap(own, floor, 0)) {
 						continue;
 					}
