@@ -116,7 +116,7 @@ public class PlayerMovement : MonoBehaviour {
 	#region OnTriggerEnter
 	void OnTriggerEnter(Collider other)
 	{
-		if(other.tag == "Player1")
+		if(other.tag == "Player2")
 		{
 			rb.velocity = -1 * rb.velocity;
 		}

@@ -104,7 +104,7 @@ public class PlayerMovement2 : MonoBehaviour
     #region OnTriggerEnter
     void OnTriggerEnter(Collider other)
     {
-        if (other.tag == "Player2")
+        if (other.tag == "Player1")
         {
             rb.velocity = -1 * rb.velocity;
         }

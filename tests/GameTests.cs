@@ -41,6 +41,17 @@ public class GameTests {
 		player.transform.position = stood;
 	}
 
+	/// <summary>A player running left into the other player's trigger collider has its velocity reversed.</summary>
+	static void AssertBouncesOff(GameObject player, string otherTag) {
+		var body = player.GetComponent<Rigidbody>();
+		var other = new GameObject { tag = otherTag };
+		other.AddComponent<Collider>().isTrigger = true;
+		other.transform.position = player.transform.position;
+		float before = body.velocity.x;
+		Play(1);
+		Assert.True(before < 0 && body.velocity.x > 0);
+	}
+
 	static void AssertOnFloor(GameObject player) {
 		float y = player.transform.position.y;
 		Assert.Contains(new[] { 1f, 5f, 9f, 13f }, f => Math.Abs(f - y) < 0.001f);
@@ -168,12 +179,7 @@ public class GameTests {
 		AssertOnFloor(player1);
 
 		Play(20, ("Horizontal1", -1));
-		var other = new GameObject { tag = "Player1" };
-		other.AddComponent<Collider>().isTrigger = true;
-		other.transform.position = player1.transform.position;
-		float before = body.velocity.x;
-		Play(1);
-		Assert.True(before < 0 && body.velocity.x > 0);
+		AssertBouncesOff(player1, "Player2");
 	}
 
 	[Fact]
@@ -233,6 +239,8 @@ public class GameTests {
 		Assert.True(player2.transform.position.y > 2);
 		Play(80);
 		AssertOnFloor(player2);
+		Play(20, ("Horizontal2", -1));
+		AssertBouncesOff(player2, "Player1");
 	}
 
 	[Fact]
