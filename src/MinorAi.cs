@@ -13,6 +13,7 @@ public class MinorAi : MonoBehaviour {
 	private Rigidbody rb;
 	private int swayTimer;
 	private GameController gameController;
+	private bool caught; // Set by the first catch, so a human touched by both players counts once
 	#endregion
 
 	#region Instantiation
@@ -56,15 +57,16 @@ public class MinorAi : MonoBehaviour {
 	#region On Collision
 	void OnTriggerEnter(Collider other)
 	{
-		if (other.tag == "Player1")
+		if (other.tag == "Player1" && !caught)
 		{
+			caught = true;
 			// Destroy takes effect after this frame, so the calls below still run.
 			Destroy(gameObject);
 			gameController.reduceHumans();
 			gameController.addPlayer1();
 		}
-		// Separate ifs: a human touched by both players in one trigger event is counted for each.
-		if (other.tag == "Player2") {
+		if (other.tag == "Player2" && !caught) {
+			caught = true;
 			Destroy(gameObject);
 			gameController.reduceHumans();
 			gameController.addPlayer2();

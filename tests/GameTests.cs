@@ -33,12 +33,16 @@ public class GameTests {
 
 	static MinorAi[] Humans => UnityEngine.Object.FindObjectsOfType<MinorAi>();
 
-	/// <summary>Puts the player on a live human for one frame, then back where it stood.</summary>
-	static void Catch(GameObject player) {
-		Vector3 stood = player.transform.position;
-		player.transform.position = Humans[0].transform.position;
+	/// <summary>Puts the players on the same live human for one frame, then back where they stood.</summary>
+	static void Catch(params GameObject[] players) {
+		var stood = players.Select(p => p.transform.position).ToArray();
+		foreach (var player in players) {
+			player.transform.position = Humans[0].transform.position;
+		}
 		Play(1);
-		player.transform.position = stood;
+		for (int i = 0; i < players.Length; i++) {
+			players[i].transform.position = stood[i];
+		}
 	}
 
 	/// <summary>A player running left into the other player's trigger collider has its velocity reversed.</summary>
@@ -138,6 +142,14 @@ public class GameTests {
 		Play(50);
 		Catch(player2);
 		Assert.Equal("Score:\nPlayer1: 1\nPlayer2: 1", game.Score.text);
+
+		// A human both players reach in one frame is one point and frees one slot.
+		game.maxHumans = 1;
+		Play(50);
+		Catch(player1, player2);
+		Assert.Contains(game.Score.text, new[] { "Score:\nPlayer1: 2\nPlayer2: 1", "Score:\nPlayer1: 1\nPlayer2: 2" });
+		Play(100);
+		Assert.Single(Humans);
 	}
 
 	[Fact]
